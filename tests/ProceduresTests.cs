@@ -11,20 +11,29 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /* Each test has its own database, made from src/schema.sql, and a context whose session the login filled. */
-public class ProceduresTests
+public class ProceduresTests : IDisposable
 {
 	const string Audit = "SELECT AActUsu, AActUsuNom, AActPgmNom, AActPgmDes, AActDes FROM AACTIVIDAD ORDER BY AActId";
 	const string Tasks = "SELECT * FROM TMTAREAS10 ORDER BY TABL_ID, TARE_ID";
-	readonly string connectionString = "Data Source=" + Path.Combine( Path.GetTempPath( ), Guid.NewGuid( ) + ".db");
+	readonly string file = Path.Combine( Path.GetTempPath( ), Guid.NewGuid( ) + ".db");
+	readonly string connectionString;
 	readonly GxContext context = new GxContext( );
 
 	public ProceduresTests( )
 	{
+		connectionString = "Data Source=" + file;
 		Environment.SetEnvironmentVariable( "GX_CONNECTION_DEFAULT", connectionString);
 		Sql( File.ReadAllText( "schema.sql") + "INSERT INTO TMTAREAS10 VALUES (1, 7, 'A'), (1, 8, 'A');");
 		DataStoreUtil.LoadDataStores( context);
 		context.GetSession( ).Set( "SES_CODIGO_USUARIO", "U01");
 		context.GetSession( ).Set( "SES_NOMBRE_USUARIO", "Ana Pérez");
+	}
+
+	public void Dispose( )
+	{
+		context.CloseConnections( );
+		SqliteConnection.ClearAllPools( );
+		File.Delete( file);
 	}
 
 	/* The rows of every statement, one line a row, its values joined by '|'. */
