@@ -55,7 +55,7 @@ namespace GeneXus.Programs {
 			objpract_accion_permitida.AV12BOOLEAN = false ;
 			objpract_accion_permitida.context.SetSubmitInitialConfig(context);
 			objpract_accion_permitida.initialize();
-			System.Threading.ThreadPool.QueueUserWorkItem(PropagateCulture(new WaitCallback(executePrivateCatch)), (object)(objpract_accion_permitida));
+			System.Threading.ThreadPool.QueueUserWorkItem(PropagateCulture(new WaitCallback(executePrivateCatch)), objpract_accion_permitida);
 			aP1_BOOLEAN=this.AV12BOOLEAN;
 		}
 
@@ -85,7 +85,7 @@ namespace GeneXus.Programs {
 					AV12BOOLEAN = true;
 					if (true) break;
 				}
-				AV16GXV1 = (int)(AV16GXV1+1);
+				AV16GXV1 = AV16GXV1+1;
 			}
 			cleanup();
 		}

@@ -63,7 +63,7 @@ namespace GeneXus.Programs {
 			objpract_guardar_auditoria.AV6AActDes = aP4_AActDes;
 			objpract_guardar_auditoria.context.SetSubmitInitialConfig(context);
 			objpract_guardar_auditoria.initialize();
-			System.Threading.ThreadPool.QueueUserWorkItem(PropagateCulture(new WaitCallback(executePrivateCatch)), (object)(objpract_guardar_auditoria));
+			System.Threading.ThreadPool.QueueUserWorkItem(PropagateCulture(new WaitCallback(executePrivateCatch)), objpract_guardar_auditoria);
 		}
 
 		private void executePrivateCatch( object stateInfo )

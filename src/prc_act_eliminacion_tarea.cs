@@ -57,7 +57,7 @@ namespace GeneXus.Programs {
 			objprc_act_eliminacion_tarea.AV11TARE_DESCRIPCION = aP2_TARE_DESCRIPCION;
 			objprc_act_eliminacion_tarea.context.SetSubmitInitialConfig(context);
 			objprc_act_eliminacion_tarea.initialize();
-			System.Threading.ThreadPool.QueueUserWorkItem(PropagateCulture(new WaitCallback(executePrivateCatch)), (object)(objprc_act_eliminacion_tarea));
+			System.Threading.ThreadPool.QueueUserWorkItem(PropagateCulture(new WaitCallback(executePrivateCatch)), objprc_act_eliminacion_tarea);
 		}
 
 		private void executePrivateCatch( object stateInfo )
