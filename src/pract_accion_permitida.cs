@@ -83,7 +83,7 @@ namespace GeneXus.Programs {
 				if ( StringUtil.StrCmp(StringUtil.Trim( AV11Programas_ITEM.gxTpr_Recu_id), StringUtil.Trim( AV8PgmCod)) == 0 )
 				{
 					AV12BOOLEAN = true;
-					if (true) break;
+					break;
 				}
 				AV16GXV1 = AV16GXV1+1;
 			}

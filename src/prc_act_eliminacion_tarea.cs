@@ -94,7 +94,7 @@ namespace GeneXus.Programs {
 					pr_default.execute(1, new Object[] {n127TARE_EST_REG, A127TARE_EST_REG, A71TABL_ID, A122TARE_ID});
 					pr_default.close(1);
 					dsDefault.SmartCacheProvider.SetUpdated("TMTAREAS10");
-					if (true) break;
+					break;
 				}
 				pr_default.close(0);
 				/* End optimized UPDATE. */
