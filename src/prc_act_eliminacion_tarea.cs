@@ -162,8 +162,6 @@ namespace GeneXus.Programs {
 			);
 			AV21Pgmdesc = "Eliminar tarea";
 			AV20Pgmname = "prc_act_eliminacion_tarea";
-			AV21Pgmdesc = "Eliminar tarea";
-			AV20Pgmname = "prc_act_eliminacion_tarea";
 			context.Gx_err = 0;
 		}
 
